@@ -331,9 +331,8 @@ public class PlayerMovement : MonoBehaviour
             }
         }
 
-        // Checked in every scene and even while dead, so PlayerDeath can run again each step the
-        // robot stays below -1.5.
-        if (transform.position.y < -1.5)
+        // Checked in every scene; a fall below -1.5 is one death, as a hit is.
+        if (transform.position.y < -1.5 && isDead == false)
         {
             soundManager.HitEnemy();
             PlayerDeath("fall");

@@ -10,7 +10,7 @@ public class RobotManager : MonoBehaviour
     private Transform currenttransform;
     [SerializeField] private GameObject Robot2;
     public CameraMotor camera;
-    public TileManager tiles;
+    public Spawner tiles;
     public GameObject robotSelect;
     [SerializeField] private PlayerMovement player;
 
