@@ -109,7 +109,7 @@ public static class Program
         PlayerMovement player = Find<PlayerMovement>();
         if (player != null)
         {
-            Animator animator = player.transform.GetChild(0).GetComponent<Animator>();
+            Animator animator = player.transform.childCount > 0 ? player.transform.GetChild(0).GetComponent<Animator>() : new Animator();
             string[] flags = new[] { "Walk Forward", "Walk Backward", "Die" }.Where(animator.GetBool).ToArray();
             parts.Add($"robot {player.activerobot} at {player.transform.position} scale {F(player.transform.localScale.x)}");
             parts.Add("anim " + (flags.Length > 0 ? string.Join(", ", flags) : "none"));

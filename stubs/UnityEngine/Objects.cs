@@ -156,6 +156,8 @@ namespace UnityEngine
             }
         }
 
+        public int childCount => children.Count;
+
         public Transform GetChild(int index) => children[index];
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
