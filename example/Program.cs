@@ -124,7 +124,7 @@ public static class Program
         if (level != null)
         {
             DeathMenu death = Find<DeathMenu>();
-            GameObject gate = GameObject.FindGameObjectWithTag("GateDisabled");
+            GameObject gate = Tagged("GateDisabled");
             parts.Add($"level {level.currentLevel} dead {player.isDead} paused {level.pause} exited {level.exited}");
             parts.Add(death.gameObject.activeSelf ? $"death menu{(death.offer.activeSelf ? " with offer" : "")}: {death.deathReason.text}" : "no death menu");
             parts.Add($"shrink button \"{Find<Text>().text}\" points {player.points}");

@@ -72,7 +72,6 @@ namespace UnityEngine
             {
                 Load();
             }
-            Wake();
             foreach (MonoBehaviour behaviour in Running().Where(b => !b.started))
             {
                 behaviour.started = true;
@@ -113,17 +112,23 @@ namespace UnityEngine
             gameObject.transform.children.ForEach(c => Drop(c.gameObject));
         }
 
+        private static IEnumerable<MonoBehaviour> Behaviours()
+        {
+            return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>());
+        }
+
         private static List<MonoBehaviour> Running()
         {
-            return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToList();
+            return Behaviours().Where(b => b.enabled).ToList();
         }
 
         /// <summary>
-        /// Calls Awake on the scripts of live, active objects that have not had it.
+        /// Calls Awake on the scripts of live, active objects that have not had it: called where
+        /// scripts are added, objects made or objects shown.
         /// </summary>
         internal static void Wake()
         {
-            foreach (MonoBehaviour behaviour in objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => !b.awake).ToList())
+            foreach (MonoBehaviour behaviour in Behaviours().Where(b => !b.awake).ToList())
             {
                 behaviour.awake = true;
                 Send(behaviour, "Awake");
