@@ -130,7 +130,7 @@ public static class Program
             parts.Add($"shrink button \"{Find<Text>().text}\" points {player.points}");
             parts.Add($"power {F(player.shrink_power)} fill {F(player.shrinkPowerImage.fillAmount)}, time {F(player.shrink_time)} fill {F(player.shrinkTimeImage.fillAmount)}, scan {F(player.scan_time)} fill {F(player.scanTimeImage.fillAmount)}");
             parts.Add($"scan range {F(player.scanner.ScanRange)} camera at {player.camera.transform.position}");
-            parts.Add($"enemy {(Tagged("Enemy").GetComponent<MeshRenderer>().enabled ? "shown" : "hidden")}, falling floor y {F(Tagged("FallingFloor").transform.position.y)}");
+            parts.Add($"enemy {(Tagged("Enemy").GetComponent<MeshRenderer>().enabled ? "shown" : "hidden")}, falling floor y {F(Scenes.FallingFloor.position.y)}");
             parts.Add($"opener {Hex(Tagged("Opener"))} door y {F(Tagged("DoorClosed").transform.position.y)}, activator {Hex(Tagged("ExitActivator"))} gate {Hex(gate.transform.GetChild(0).gameObject)} light {(gate.transform.GetChild(1).gameObject.activeSelf ? "on" : "off")}");
             parts.Add($"info {(level.levelInfo.activeSelf ? "shown" : "hidden")}, scan button {(level.ScanButtonTime.activeSelf ? "shown" : "hidden")}, tutorial step {(level.tutorialsthirdStep ? 3 : level.tutorialsecondStep ? 2 : 1)}");
         }

@@ -18,6 +18,11 @@ public static class Scenes
     /// </summary>
     public static readonly List<Component> Made = new List<Component>();
 
+    /// <summary>
+    /// The level's falling floor, which is untagged once touched.
+    /// </summary>
+    public static Transform FallingFloor;
+
     public static void Register()
     {
         Host.Register("menu", Menu);
@@ -105,7 +110,7 @@ public static class Scenes
         Host.SetField(mover, "speed", 3f);
         Box("Void", "Void", new Vector3(-3, -0.5f, 2), new Vector3(2, 1, 2));
         Box("Blind", "Blind", new Vector3(-6, -0.5f, 2), new Vector3(2, 1, 2));
-        Box("FallingFloor", "FallingFloor", new Vector3(-8, -0.5f, 2), new Vector3(2, 1, 2));
+        FallingFloor = Box("FallingFloor", "FallingFloor", new Vector3(-8, -0.5f, 2), new Vector3(2, 1, 2)).transform;
         Box("Opener", "Opener", new Vector3(3, -0.5f, -1), new Vector3(2, 1, 2));
         Box("Door", "DoorClosed", new Vector3(0, 1, -4), new Vector3(4, 2, 1));
         Box("ExitActivator", "ExitActivator", new Vector3(0, -0.5f, -7), new Vector3(2, 1, 2));

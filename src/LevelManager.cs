@@ -38,7 +38,7 @@ public class LevelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows each stat as the share of its maximum and saves the points and the shrink stats.
+    /// Shows each stat as the share of its maximum and saves the points and the stats.
     /// </summary>
     public void SetFills()
     {
@@ -48,6 +48,7 @@ public class LevelManager : MonoBehaviour
         PlayerPrefs.SetInt("points", player.points);
         PlayerPrefs.SetFloat("shrink_pw", player.shrink_power);
         PlayerPrefs.SetFloat("shrink_tm", player.shrink_time);
+        PlayerPrefs.SetFloat("scan_tm", player.scan_time);
     }
 
     /// <summary>

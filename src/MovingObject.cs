@@ -48,12 +48,13 @@ public class MovingObject : MonoBehaviour
         switch (moveTo)
         {
             case "forward":
-                // Despite the name, this case bounds travel on x while moving along z.
-                if (transform.localPosition.x < origPos.x - moveValue)
+                // Heads forward first, then turns back after passing the forward bound, as "right"
+                // does on x.
+                if (transform.localPosition.z > origPos.z + moveValue)
                 {
                     reached_a = true;
                 }
-                if (transform.localPosition.x > origPos.x + moveValue && reached_a)
+                if (transform.localPosition.z < origPos.z - moveValue && reached_a)
                 {
                     reached_b = true;
                     reached_a = false;
@@ -164,9 +165,8 @@ public class MovingObject : MonoBehaviour
                 float y2 = 0f;
                 float z2 = Mathf.Cos(TimeCounter);
 
-                // Starts on the opposite phase to circle1, but writes a world position from a
-                // local origin.
-                transform.position = origPos + new Vector3(x2 * moveValue, y2, z2 * moveValue);
+                // Starts on the opposite phase to circle1.
+                transform.localPosition = origPos + new Vector3(x2 * moveValue, y2, z2 * moveValue);
                 break;
             case "up":
                 float x3 = Mathf.Sin(TimeCounter);
@@ -175,14 +175,14 @@ public class MovingObject : MonoBehaviour
                 float y3 = Mathf.Sin(TimeCounter);
                 float z3 = 0f;
 
-                transform.position = origPos + new Vector3(x3 * moveValue, y3, z3 * moveValue);
+                transform.localPosition = origPos + new Vector3(x3 * moveValue, y3, z3 * moveValue);
                 break;
             case "up2":
                 float x4 = Mathf.Sin(TimeCounter);
                 float y4 = Mathf.Cos(TimeCounter);
                 float z4 = 0f;
 
-                transform.position = origPos + new Vector3(x4 * moveValue, y4, z4 * moveValue);
+                transform.localPosition = origPos + new Vector3(x4 * moveValue, y4, z4 * moveValue);
                 break;
 
         }

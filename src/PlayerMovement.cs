@@ -142,8 +142,13 @@ public class PlayerMovement : MonoBehaviour
            shrink_time = initial_shrink_time;
         }
 
-        // Scan time is never loaded from saves, so its upgrades last only until the next Start.
-        scan_time = initial_scan_time;
+        if (PlayerPrefs.HasKey("scan_tm"))
+        {
+           scan_time = PlayerPrefs.GetFloat("scan_tm");
+        } else
+        {
+           scan_time = initial_scan_time;
+        }
 
         if (PlayerPrefs.HasKey("points"))
         {
@@ -194,6 +199,7 @@ public class PlayerMovement : MonoBehaviour
             if (Physics.Raycast(transform.position, Vector3.down, 1f))
             {
                 IsGrounded = true;
+                verticalVelocity = 0f;
             }
             else
             {
@@ -401,6 +407,7 @@ public class PlayerMovement : MonoBehaviour
         if (tag == "FallingFloor")
         {
             StartCoroutine(FallingFloor(hit.gameObject));
+            hit.gameObject.tag = "Untagged";
         }
 
         if (tag == "Blind")
@@ -526,6 +533,7 @@ public class PlayerMovement : MonoBehaviour
         shrink_charges = 1;
 
         animator.SetBool("Walk Forward", false);
+        animator.SetBool("Die", false);
         shrinked = false;
         soundManager.ResetHits();
         scanner.ScanRange = 55f;

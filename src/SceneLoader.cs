@@ -59,6 +59,7 @@ public class SceneLoader : MonoBehaviour
         {
             yield return new WaitForEndOfFrame();
         }
+        levelloading = false;
     }
 
 }

@@ -29,6 +29,7 @@ public class Spawner : MonoBehaviour
     void Start()
     {
         startTime = 0;
+        activeTiles = new List<GameObject>();
     }
 
     // Update is called once per frame
@@ -36,8 +37,6 @@ public class Spawner : MonoBehaviour
     {
         // Counts five times faster than real time, so spawning starts after about 1.4 seconds.
         startTime += Time.deltaTime * 5;
-        // The list is rebuilt each frame, so it holds at most the clone made this frame.
-        activeTiles = new List<GameObject>();
 
         if (startTime > animationDuration)
         {
@@ -57,9 +56,8 @@ public class Spawner : MonoBehaviour
                 ySpread = Random.Range(minSpread, maxSpread);
                 nextSpawn = 0f;
             }
-            // Never true right after a spawn and the list is reset each frame, so DeleteTile is
-            // not reached from here.
-            if (playerTransform.position.z > lastYPos + 30)
+            // The oldest obstacle goes once the player is 30 units past it.
+            if (activeTiles.Count > 0 && playerTransform.position.z > activeTiles[0].transform.position.z + 30)
             {
                 DeleteTile();
             }

@@ -36,6 +36,8 @@ public class JobTests : GameTest
         float[] walked = Obstacles.Select((o, i) => o.transform.position.z - (i == 0 ? 20 : 25)).ToArray();
         Assert.True(walked.Length >= 3);
         Assert.All(walked.Zip(walked.Skip(1), (a, b) => b - a), gap => Assert.InRange(gap, 10f, 20.11f));
+        Do("wait 20");
+        Assert.All(Obstacles, o => Assert.InRange(Robot.z - o.transform.position.z, -25.1f, 30.2f));
     }
 
     [Fact]
@@ -102,6 +104,8 @@ public class JobTests : GameTest
         Assert.True(Player.isDead && Robot.y < -1.5f);
         Assert.StartsWith("You have fallen.", Menu.deathReason.text);
         Assert.False(Menu.offer.activeSelf);
+        Do("click DeathMenu.Retry", "touch 0 1", "wait 2.4");
+        Assert.True(Robot.y < 0 && !Player.isDead);
     }
 
     [Fact]
@@ -147,6 +151,7 @@ public class JobTests : GameTest
         Assert.Equal(0, Player.points);
         Assert.Equal(0.2f, Player.shrink_power, 3);
         Assert.Equal(1.5f, Player.shrink_time, 3);
+        Assert.Equal(3f, Player.scan_time, 3);
     }
 
     [Fact]
@@ -167,9 +172,9 @@ public class JobTests : GameTest
         Assert.Contains("errorSound", Do("wait 0.4"));
         Assert.Equal(5f, Player.scanner.ScanRange);
         Do("wait 0.6", "release");
-        Assert.Equal(-0.5f, Tagged("FallingFloor").transform.position.y);
+        Assert.Equal(-0.5f, Scenes.FallingFloor.position.y);
         Do("wait 2");
-        Assert.Equal(-10.5f, Tagged("FallingFloor").transform.position.y);
+        Assert.Equal(-10.5f, Scenes.FallingFloor.position.y);
     }
 
     [Fact]
@@ -223,6 +228,7 @@ public class JobTests : GameTest
         Assert.False(Player.isDead || Manager.pause || Menu.gameObject.activeSelf || Program.Find<SoundManager>().hit_enemy);
         Assert.Equal(1, Player.shrink_charges);
         Assert.Equal(55f, Player.scanner.ScanRange);
+        Assert.False(Animator.GetBool("Die"));
         Do("touch 0 1", "wait 0.48");
         Assert.Equal(2.5f, Robot.x, 1);
     }
@@ -240,11 +246,13 @@ public class JobTests : GameTest
     {
         Level(1);
         string[] patterns = { "forward", "avoid_z", "left", "right", "clock", "clock2", "circle1", "circle2", "up", "up2", "spin" };
-        Transform[] movers = patterns.Select(Mover).ToArray();
+        Transform offset = new GameObject("offset").transform;
+        Transform[] movers = patterns.Select(p => Mover(p, offset)).ToArray();
+        offset.position = new Vector3(4, 0, 4);
         Do("wait 1.5");
-        Vector3 Moved(string pattern) => movers[System.Array.IndexOf(patterns, pattern)].position;
+        Vector3 Moved(string pattern) => movers[System.Array.IndexOf(patterns, pattern)].localPosition;
         float Facing(string pattern) => (movers[System.Array.IndexOf(patterns, pattern)].rotation * Vector3.forward).z;
-        Assert.Equal(3f, Moved("forward").z, 1);
+        Assert.InRange(Moved("forward").z, 0.5f, 2f);
         Assert.InRange(Moved("avoid_z").z, -2f, -0.5f);
         Assert.InRange(Moved("left").x, -2f, -0.5f);
         Assert.InRange(Moved("right").x, 0.5f, 2f);
@@ -261,9 +269,10 @@ public class JobTests : GameTest
         Assert.Equal(before, movers.Select(m => m.position));
     }
 
-    private static Transform Mover(string pattern)
+    private static Transform Mover(string pattern, Transform parent)
     {
         MovingObject mover = new GameObject(pattern).AddComponent<MovingObject>();
+        mover.transform.parent = parent;
         Host.SetField(mover, "moveTo", pattern);
         Host.SetField(mover, "moveValue", 2f);
         Host.SetField(mover, "speed", 2f);
