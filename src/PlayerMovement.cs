@@ -363,9 +363,9 @@ public class PlayerMovement : MonoBehaviour
             {
                PlayerDeath("enemy");
             }
-            GameObject[] points = GameObject.FindGameObjectsWithTag("Enemy");
+            GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
 
-            foreach (GameObject i in points)
+            foreach (GameObject i in enemies)
             {
                 i.GetComponent<MeshRenderer>().enabled = true;
             }
@@ -400,7 +400,7 @@ public class PlayerMovement : MonoBehaviour
             {
                 hitNum = hitNum + 1;
 
-                speed = 3f;
+                speed = minspeed;
             }
         }
 
@@ -462,11 +462,11 @@ public class PlayerMovement : MonoBehaviour
         // From the second death in the same level, the death menu shows an offer.
         if (deathCount > 1)
         {
-            dm.GetComponent<DeathMenu>().ShowMenu("offer");
+            dm.ShowMenu("offer");
 
         } else
         {
-            dm.GetComponent<DeathMenu>().ShowMenu("nooffer");
+            dm.ShowMenu("nooffer");
         }
 
         switch (reason)
@@ -515,7 +515,7 @@ public class PlayerMovement : MonoBehaviour
             RangeCountMax = 10;
         }
 
-        dm.deathReason.text = $"{dm.deathReason.text}" + " You died less than " + $"{Random.Range(RangeCountMin, RangeCountMax).ToString("F2")}" + "% players, keep trying!";
+        dm.deathReason.text += " You died less than " + Random.Range(RangeCountMin, RangeCountMax).ToString("F2") + "% players, keep trying!";
 
         animator.SetBool("Walk Forward", false);
         animator.SetBool("Die", true);
@@ -566,10 +566,9 @@ public class PlayerMovement : MonoBehaviour
             if (shrink_charges > 0)
             {
                 soundManager.ShrinkSound();
-                Vector3 vampiro = new Vector3(shrink_power, shrink_power, shrink_power);
+                Vector3 shrinkAmount = new Vector3(shrink_power, shrink_power, shrink_power);
                 // Subtracts shrink_power from every axis, e.g. 0.1 turns scale 1 into 0.9.
-                Vector3 finaltransform = gameObject.transform.localScale - vampiro;
-                gameObject.transform.localScale = finaltransform;
+                gameObject.transform.localScale -= shrinkAmount;
                 shrinked = true;
                 shrink_charges -= 1;
                 ShrinkButtonText.text = shrink_charges.ToString() + " LEFT";
