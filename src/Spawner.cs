@@ -12,8 +12,8 @@ public class Spawner : MonoBehaviour
     public float maxSpread = 20f;
     public GameObject[] obstacles;
     private List<GameObject> activeTiles;
-    private float ySpread = 0;
-    private float lastYPos;
+    private float zSpread = 0;
+    private float lastZPos;
     public GameObject cylinder;
     private float animationDuration = 7.0f;
     private float startTime;
@@ -41,19 +41,18 @@ public class Spawner : MonoBehaviour
         if (startTime > animationDuration)
         {
             // A new obstacle appears each time the player has covered a random 10 to 20 units.
-            if (playerTransform.position.z - lastYPos >= ySpread)
+            if (playerTransform.position.z - lastZPos >= zSpread)
             {
-                GameObject clone;
                 // rndz becomes -1.5, 0 or 1.5 but is not used for placement.
                 float rndz = Random.Range(0, 3);
                 rndz = (rndz - 1f) * 1.5f;
-                clone = Instantiate(obstacles[Random.Range(0, obstacles.Length)], new Vector3(Random.Range(-1.8f, 1.8f), -0.5f, playerTransform.position.z + xDistance), Quaternion.AngleAxis(Random.Range(0f, 360f), Vector3.up));
+                GameObject clone = Instantiate(obstacles[Random.Range(0, obstacles.Length)], new Vector3(Random.Range(-1.8f, 1.8f), -0.5f, playerTransform.position.z + xDistance), Quaternion.AngleAxis(Random.Range(0f, 360f), Vector3.up));
                 // Reading material makes a per-object copy, so only this clone turns red.
                 clone.GetComponent<Renderer>().material.color = Color.red;
                 clone.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
                 activeTiles.Add(clone);
-                lastYPos = playerTransform.position.z;
-                ySpread = Random.Range(minSpread, maxSpread);
+                lastZPos = playerTransform.position.z;
+                zSpread = Random.Range(minSpread, maxSpread);
                 nextSpawn = 0f;
             }
             // The oldest obstacle goes once the player is 30 units past it.
