@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on.
+/// The rules that the features rest on.
 /// </summary>
 public class RuleTests : GameTest
 {

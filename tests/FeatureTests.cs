@@ -5,9 +5,9 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// One test for each job of the game.
+/// One test for each feature of the game.
 /// </summary>
-public class JobTests : GameTest
+public class FeatureTests : GameTest
 {
     private static Animator Animator => Player.transform.GetChild(0).GetComponent<Animator>();
     private static GameObject[] Obstacles => GameObject.FindGameObjectsWithTag("Obstacle");
