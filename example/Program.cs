@@ -142,7 +142,7 @@ public static class Program
         return string.Join(" | ", parts);
     }
 
-    private static GameObject Tagged(string tag)
+    public static GameObject Tagged(string tag)
     {
         return GameObject.FindGameObjectWithTag(tag);
     }

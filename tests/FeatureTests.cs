@@ -159,7 +159,7 @@ public class FeatureTests : GameTest
     {
         Assert.Contains("enemySound", Level(1) + Do("touch 0 1", "wait 1.2"));
         Assert.StartsWith("You were hit.", Menu.deathReason.text);
-        Assert.True(Tagged("Enemy").GetComponent<MeshRenderer>().enabled);
+        Assert.True(Program.Tagged("Enemy").GetComponent<MeshRenderer>().enabled);
         Level(1);
         Do("touch -1 0", "wait 2.5");
         Assert.True(Player.isDead);
@@ -181,13 +181,13 @@ public class FeatureTests : GameTest
     public void OpenerLiftsTheDoorsAndTheActivatorEnablesTheGate()
     {
         Assert.Contains("openerSound", Level(1) + Do("touch 1 1", "wait 0.4"));
-        Assert.Equal(Color.green, Tagged("Opener").GetComponent<Renderer>().sharedMaterial.color);
-        Assert.Equal(5f, Tagged("DoorClosed").transform.position.y);
+        Assert.Equal(Color.green, Program.Tagged("Opener").GetComponent<Renderer>().sharedMaterial.color);
+        Assert.Equal(5f, Program.Tagged("DoorClosed").transform.position.y);
 
-        Transform gate = Tagged("GateDisabled").transform;
+        Transform gate = Program.Tagged("GateDisabled").transform;
         Assert.False(gate.GetChild(0).GetComponent<BoxCollider>().enabled);
         Assert.Contains("buttonSound", Do("touch 0 -1", "wait 0.4", "touch 1 0", "wait 1.2"));
-        Assert.Equal(Color.green, Tagged("ExitActivator").GetComponent<Renderer>().sharedMaterial.color);
+        Assert.Equal(Color.green, Program.Tagged("ExitActivator").GetComponent<Renderer>().sharedMaterial.color);
         Assert.True(gate.GetChild(0).GetComponent<BoxCollider>().enabled && gate.GetChild(1).gameObject.activeSelf);
         Assert.Equal(new Color32(255, 146, 146, 255), gate.GetChild(2).GetComponent<Renderer>().sharedMaterial.color);
         Do("wait 1");

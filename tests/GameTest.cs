@@ -39,11 +39,6 @@ public abstract class GameTest
         return Do("load scene " + level, "wait 1");
     }
 
-    protected static GameObject Tagged(string tag)
-    {
-        return GameObject.FindGameObjectWithTag(tag);
-    }
-
     protected static void Near(Vector3 expected, Vector3 actual)
     {
         Vector3 d = expected - actual;
